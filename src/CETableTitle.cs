@@ -7,7 +7,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices.Core;
@@ -347,7 +346,7 @@ namespace CADTable
         private IEnumerable<ceP3DTable> PnPData()
         {
             //创建对象
-            PlantProject activePlant = PlantInstance.PlantApplication.CurrentProject;
+            PlantProject activePlant = PlantApplication.CurrentProject;
             // The "Piping" project part must exist in the current plant project, or the indexer
             // fails.
             Project myProject = activePlant.ProjectParts["Piping"];
@@ -412,7 +411,7 @@ namespace CADTable
         public List<ceBoltSet> ReadBoltSet()
         {
             //创建对象
-            PlantProject activePlant = PlantInstance.PlantApplication.CurrentProject;
+            PlantProject activePlant = PlantApplication.CurrentProject;
             Project myProject = activePlant.ProjectParts["Piping"];
             DataLinksManager datalink = myProject.DataLinksManager;
             //PnPDatabase 数据库接口

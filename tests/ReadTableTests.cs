@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Data;
+using CADTable;
+using Xunit;
+
+namespace CADTable.Tests
+{
+    public class ReadTableTests
+    {
+        private static ceP3DTable Part(string line, string className, string size, string length = null)
+        {
+            return new ceP3DTable { LineNumberTag = line, ClassName = className, PartSizeLongDesc = size, Length = length, Material = "20", CompatibleStandard = "GB" };
+        }
+
+        [Fact]
+        public void GroupsRowsByLineNumber()
+        {
+            var parts = new List<ceP3DTable>
+            {
+                Part("L2", "Pipe", "DN100", "1500"),
+                Part("L2", "Pipe", "DN100", "2000"),
+                Part("L2", "Pipe", "DN80", "1000"),
+                Part("L2", "Valve", "V50"),
+                Part("L2", "Valve", "V50"),
+                Part("L1", "Pipe", "DN50", "500"),
+            };
+            var bolts = new List<ceBoltSet> { new ceBoltSet { LineNumberTag = "L2", Spec = "M16×90", studNumber = 16, nutNumber = 32 } };
+
+            DataTable table = ceReadTable.readTable(parts, bolts, out int total);
+
+            Assert.Equal(3, total);
+            Assert.Equal(3, table.Rows.Count);
+            Assert.Equal(new[] { "L1", "L2", "" }, new[] { table.Rows[0]["管段号"].ToString(), table.Rows[1]["管段号"].ToString(), table.Rows[2]["管段号"].ToString() });
+            Assert.Equal("DN100", table.Rows[1]["管子名称"]);
+            Assert.Equal("3.5", table.Rows[1]["管子数量"]);
+            Assert.Equal("DN80", table.Rows[2]["管子名称"]);
+            Assert.Equal("2", table.Rows[1]["阀门数量"]);
+            Assert.Equal("M16×90", table.Rows[1]["螺柱规格"]);
+            Assert.Equal("32", table.Rows[1]["螺母个数"]);
+            Assert.Equal("", table.Rows[0]["螺柱规格"].ToString());
+            Assert.Equal("", table.Rows[2]["螺柱规格"].ToString());
+        }
+    }
+}
