@@ -69,9 +69,8 @@ namespace CADTable
                 List<cePipeFitting> lstFit = new List<cePipeFitting>();
                 var grpParam = from c in itLineNumber
                                group c by c.ClassName;
-                // The group's row count is the longest pipe or valve list. Flanges, gaskets and
-                // fittings never raise it, so any of them past that count are dropped. A line with
-                // only fittings writes no rows at all.
+                // The group's row count is the longest of its pipe, valve, flange, gasket and fitting
+                // lists, so every part gets a row.
                 int iRows = 0;
                 foreach (var itParam in grpParam)
                 {
@@ -134,9 +133,11 @@ namespace CADTable
                             break;
                         case "Flange":
                             ceTableToFit(itParam, ref lstFlange);
+                            iRows = Math.Max(iRows, lstFlange.Count);
                             break;
                         case "Gasket":
                             ceTableToFit(itParam, ref lstGasket);
+                            iRows = Math.Max(iRows, lstGasket.Count);
                             break;
                         // Bolt sets are not counted here; they come from lstBolt after all rows
                         // are built.
@@ -146,12 +147,15 @@ namespace CADTable
                             // Elbows, pipe bends and tees share one list, so the same
                             // PartSizeLongDesc under different classes is summed together.
                             ceTableToFit(itParam, ref lstFit);
+                            iRows = Math.Max(iRows, lstFit.Count);
                             break;
                         case "PipeBend":
                             ceTableToFit(itParam, ref lstFit);
+                            iRows = Math.Max(iRows, lstFit.Count);
                             break;
                         case "Tee":
                             ceTableToFit(itParam, ref lstFit);
+                            iRows = Math.Max(iRows, lstFit.Count);
                             break;
                         default:
                             break;

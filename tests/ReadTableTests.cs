@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using CADTable;
 using Xunit;
 
@@ -39,6 +40,29 @@ namespace CADTable.Tests
             Assert.Equal("32", table.Rows[1]["螺母个数"]);
             Assert.Equal("", table.Rows[0]["螺柱规格"].ToString());
             Assert.Equal("", table.Rows[2]["螺柱规格"].ToString());
+        }
+
+        [Fact]
+        public void FlangesAndFittingsPastThePipesKeepTheirRows()
+        {
+            var parts = new List<ceP3DTable>
+            {
+                Part("L1", "Pipe", "DN100", "1000"),
+                Part("L1", "Flange", "WN100"),
+                Part("L1", "Flange", "WN80"),
+                Part("L1", "Flange", "WN50"),
+                Part("L1", "Elbow", "E100"),
+                Part("L1", "PipeBend", "B80"),
+                Part("L1", "Tee", "T50"),
+                Part("L1", "Tee", "T25"),
+            };
+
+            DataTable table = ceReadTable.readTable(parts, new List<ceBoltSet>(), out int total);
+
+            Assert.Equal(4, total);
+            Assert.Equal(new[] { "WN100", "WN80", "WN50", "" }, table.Rows.Cast<DataRow>().Select(row => row["法兰名称"].ToString()));
+            Assert.Equal(new[] { "E100", "", "T50", "" }, table.Rows.Cast<DataRow>().Select(row => row["管件1名称"].ToString()));
+            Assert.Equal(new[] { "", "B80", "", "T25" }, table.Rows.Cast<DataRow>().Select(row => row["管件2名称"].ToString()));
         }
     }
 }
