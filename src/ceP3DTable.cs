@@ -66,9 +66,9 @@ namespace CADTable
         public string Name { get; set; }
         public string Material { get; set; }
         /// <summary>
-        /// Total length in metres as a one-decimal string, not a count.
+        /// Total length in metres, unrounded, not a count.
         /// </summary>
-        public string number { get; set; }
+        public double number { get; set; }
         public string compatibleStandard { get; set; }
         public string serial { get; set; }
     }

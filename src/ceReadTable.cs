@@ -91,7 +91,7 @@ namespace CADTable
                                         Name = item.PartSizeLongDesc
                                         , compatibleStandard = item.CompatibleStandard
                                         , Material = item.Material
-                                        , number = (Convert.ToDouble(item.Length) / 1000).ToString("#0.0")
+                                        , number = Convert.ToDouble(item.Length) / 1000
                                         , serial =""
                                         ,PressureClass = item.PressureClass
                                         ,Spec = item.Spec
@@ -99,11 +99,9 @@ namespace CADTable
                                 }
                                 else
                                 {
-                                    // The running total is stored as a rounded string and parsed
-                                    // back, so rounding accumulates. For example, 1.25 m + 1.25 m
-                                    // gives "1.3" then 2.55, which stores as "2.6" rather than
-                                    // 2.5. Parsing uses the current culture.
-                                    Pipe.number = (Convert.ToDouble(item.Length) / 1000 + Convert.ToDouble(Pipe.number)).ToString("#0.0");
+                                    // The running total is kept unrounded and rounded once, for
+                                    // the table. Parsing uses the current culture.
+                                    Pipe.number += Convert.ToDouble(item.Length) / 1000;
                                 }
                             }
                             iRows = Math.Max(iRows, lstPipe.Count);
@@ -174,7 +172,7 @@ namespace CADTable
                         dr["设计压力"] = lstPipe[i].PressureClass;
                         dr["管子名称"] = lstPipe[i].Name;
                         dr["管子材料"] = lstPipe[i].Material;
-                        dr["管子数量"] = lstPipe[i].number;
+                        dr["管子数量"] = lstPipe[i].number.ToString("#0.0");
                         dr["管子标准号"] = lstPipe[i].compatibleStandard;
                     }
                     if (i < lstValve.Count)

@@ -64,5 +64,15 @@ namespace CADTable.Tests
             Assert.Equal(new[] { "E100", "", "T50", "" }, table.Rows.Cast<DataRow>().Select(row => row["管件1名称"].ToString()));
             Assert.Equal(new[] { "", "B80", "", "T25" }, table.Rows.Cast<DataRow>().Select(row => row["管件2名称"].ToString()));
         }
+
+        [Fact]
+        public void PipeLengthsAreSummedBeforeRounding()
+        {
+            var parts = new List<ceP3DTable> { Part("L1", "Pipe", "DN100", "1250"), Part("L1", "Pipe", "DN100", "1250"), Part("L1", "Pipe", "DN100", "1250") };
+
+            DataTable table = ceReadTable.readTable(parts, new List<ceBoltSet>(), out int total);
+
+            Assert.Equal("3.8", table.Rows[0]["管子数量"]);
+        }
     }
 }
