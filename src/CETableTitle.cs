@@ -845,6 +845,8 @@ namespace CADTable
                 //将实体加入到事务数据库中
                 blkTabRdA3.AppendEntity(gdB);
                 trans.AddNewlyCreatedDBObject(gdB, true);
+                trans.Commit();
+                bt = gdB;
             }
             #endregion
 

@@ -226,12 +226,11 @@ namespace CADTable
             ceBoltSet foundBS = new ceBoltSet();
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                // Column 0 is 管段号, which is empty except on a group's first row. As a result, bolt
-                // data lands only on that row, or on every continuation row if some bolt record
-                // has an empty tag.
+                // Column 0 is 管段号, which is null except on a group's first row, so bolt data
+                // lands only on that row, even if some bolt record has an empty tag.
                 lineNumberTag = dt.Rows[i][0].ToString();
                 // Only the first bolt record per tag is used, and a null lstBolt throws here.
-                foundBS = lstBolt.Find(p => p.LineNumberTag == lineNumberTag);
+                foundBS = dt.Rows[i].IsNull(0) ? null : lstBolt.Find(p => p.LineNumberTag == lineNumberTag);
                 if (foundBS != null)
                 {
                     dt.Rows[i]["螺柱规格"] = foundBS.Spec;

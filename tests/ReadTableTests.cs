@@ -25,7 +25,7 @@ namespace CADTable.Tests
                 Part("L2", "Valve", "V50"),
                 Part("L1", "Pipe", "DN50", "500"),
             };
-            var bolts = new List<ceBoltSet> { new ceBoltSet { LineNumberTag = "L2", Spec = "M16×90", studNumber = 16, nutNumber = 32 } };
+            var bolts = new List<ceBoltSet> { new ceBoltSet { LineNumberTag = "L2", Spec = "M16×90", studNumber = 16, nutNumber = 32 }, new ceBoltSet { LineNumberTag = "", Spec = "M12×70" } };
 
             DataTable table = ceReadTable.readTable(parts, bolts, out int total);
 
