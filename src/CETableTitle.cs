@@ -579,8 +579,6 @@ namespace CADTable
                 gdBB.SetSize(17, 17);
                 gdBB.Position = new Point3d(ptTable.X, ptTable.Y+132,ptTable.Z);
                 gdBB.SetColumnWidth(20.0);
-                // The chained assignments only pass a width through columnWidthDown: columns 3 and
-                // 7 get 12, column 14 gets 10 and column 15 gets 24.
                 gdBB.Columns[3].Width = columnWidthDown = 12;
                 gdBB.Columns[7].Width = columnWidthDown;
                 gdBB.Columns[8].Width = 49;
@@ -589,8 +587,8 @@ namespace CADTable
                 gdBB.Columns[11].Width = 24;
                 gdBB.Columns[12].Width = 50;
                 gdBB.Columns[13].Width = 25;
-                gdBB.Columns[14].Width = columnWidthDown = 10;
-                gdBB.Columns[15].Width = columnWidthDown = 24;
+                gdBB.Columns[14].Width = 10;
+                gdBB.Columns[15].Width = 24;
                 gdBB.Columns[16].Width = 29;
                 //从上往下设置行高
                 gdBB.SetRowHeight(7.2);
