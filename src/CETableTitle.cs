@@ -427,10 +427,9 @@ namespace CADTable
             {
                 lineNumberTag = r[r.Table.AllColumns["LineNumberTag"]].ToString();
 
-                ceBoltSet cbl = new ceBoltSet();
                 // Lookup by tag. A linear search per row makes this quadratic in the number of
                 // bolt sets.
-                cbl = boltSets.Find(p => p.LineNumberTag == lineNumberTag);
+                ceBoltSet cbl = boltSets.Find(p => p.LineNumberTag == lineNumberTag);
                 if (cbl == null)
                 {
                    
@@ -767,7 +766,7 @@ namespace CADTable
             int rowColumUp = 8;//上表列数
             ObjectId idTabe = createTableStyle(doc, db);
            
-            Table bt = new Table();
+            Table bt;
             #region-----------------GdBt--上表-------------
             using (Transaction trans = doc.TransactionManager.StartTransaction())
             {

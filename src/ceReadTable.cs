@@ -79,11 +79,10 @@ namespace CADTable
                         case "Pipe":
                             foreach (var item in itParam)
                             {
-                                cePipe Pipe = new cePipe();
                                 // Pipes are merged by PartSizeLongDesc, and the first record of a
                                 // size sets material, spec and pressure class for the whole merged
                                 // entry.
-                                Pipe = lstPipe.Find(a => a.Name == item.PartSizeLongDesc);
+                                cePipe Pipe = lstPipe.Find(a => a.Name == item.PartSizeLongDesc);
                                 if (Pipe == null)
                                 {
                                     lstPipe.Add(new cePipe
@@ -109,10 +108,9 @@ namespace CADTable
                         case "Valve":
                             foreach (var item in itParam)
                             {
-                                ceValve Valve = new ceValve();
                                 // Valves are merged by PartSizeLongDesc, and Number counts one per
                                 // record.
-                                Valve = lstValve.Find(a => a.Name == item.PartSizeLongDesc);
+                                ceValve Valve = lstValve.Find(a => a.Name == item.PartSizeLongDesc);
                                 if (Valve == null)
                                 {
                                     lstValve.Add(new ceValve
@@ -223,7 +221,7 @@ namespace CADTable
             //从螺栓表过来的数据
             string lineNumberTag = "";
             //螺栓数据和管线数据合并保存在DataTable 
-            ceBoltSet foundBS = new ceBoltSet();
+            ceBoltSet foundBS;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 // Column 0 is 管段号, which is null except on a group's first row, so bolt data
@@ -254,8 +252,7 @@ namespace CADTable
         {
             foreach (var item in itVal)
             {
-                cePipeFitting fit = new cePipeFitting();
-                fit = lstFit.Find(a => a.Name == item.PartSizeLongDesc);
+                cePipeFitting fit = lstFit.Find(a => a.Name == item.PartSizeLongDesc);
                 if (fit == null)
                 {
                     lstFit.Add(new cePipeFitting
