@@ -108,14 +108,14 @@ namespace CADTable
                                     // characters gives 0.63 - 0.285 + 0.626 = 0.971, and 0.777
                                     // after the 0.8 scale. Long text in a narrow column can drive
                                     // the factor to zero or below.
-                                    double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                    cellH *= 0.8;
+                                    double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                    widthFactor *= 0.8;
 
                                     // The \W code in the MText braces applies the width factor
-                                    // only to this cell's text. cellH.ToString() uses the current
-                                    // culture, so a comma decimal separator would change the code
-                                    // text.
-                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                    // only to this cell's text. widthFactor.ToString() uses the
+                                    // current culture, so a comma decimal separator would change
+                                    // the code text.
+                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                 }
                                 if (k < 16)
                                 {
@@ -125,10 +125,10 @@ namespace CADTable
                                         double widthCell = gds[i].btDown.Columns[k+1].Width;
                                         string textCell = table.Rows[j + i * 15][k+20].ToString();
                                         double lenS = textCell.Length;
-                                        double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                        cellH *= 0.8;
+                                        double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                        widthFactor *= 0.8;
 
-                                        gds[i].btDown.Cells[j + 2, k+1].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                        gds[i].btDown.Cells[j + 2, k+1].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                     }
                                 }
                                 
@@ -137,9 +137,9 @@ namespace CADTable
                             double widthC = gds[i].btUp.Columns[0].Width;
                             string textC = table.Rows[j + i * 15][0].ToString();
                             double len = textC.Length;
-                            double cellHeight = 0.018 * widthC - 0.0285 * len + 0.626;
-                            cellHeight *= 0.8;
-                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + cellHeight.ToString() + ";" + textC + "}";
+                            double widthFactorC = 0.018 * widthC - 0.0285 * len + 0.626;
+                            widthFactorC *= 0.8;
+                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + widthFactorC.ToString() + ";" + textC + "}";
                         }
 
                     }
@@ -159,10 +159,10 @@ namespace CADTable
                                     double widthCell = gds[i].btUp.Columns[k].Width;
                                     string textCell = table.Rows[j + i * 15][k].ToString();
                                     double lenS = textCell.Length;
-                                    double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                    cellH *= 0.8;
+                                    double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                    widthFactor *= 0.8;
 
-                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                 }
                                 if (k < 16)
                                 {
@@ -172,10 +172,10 @@ namespace CADTable
                                         double widthCell = gds[i].btDown.Columns[k+1].Width;
                                         string textCell = table.Rows[j + i * 15][k + 20].ToString();
                                         double lenS = textCell.Length;
-                                        double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                        cellH *= 0.8;
+                                        double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                        widthFactor *= 0.8;
 
-                                        gds[i].btDown.Cells[j + 2, k+1].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                        gds[i].btDown.Cells[j + 2, k+1].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                     }
                                 }
                                 
@@ -185,9 +185,9 @@ namespace CADTable
                             double widthC = gds[i].btUp.Columns[0].Width;
                             string textC = table.Rows[j + i * 15][0].ToString();
                             double len = textC.Length;
-                            double cellHeight = 0.018 * widthC - 0.0285 * len + 0.626;
-                            cellHeight *= 0.8;
-                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + cellHeight.ToString() + ";" + textC + "}";
+                            double widthFactorC = 0.018 * widthC - 0.0285 * len + 0.626;
+                            widthFactorC *= 0.8;
+                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + widthFactorC.ToString() + ";" + textC + "}";
                         }
 
                     }
@@ -257,10 +257,10 @@ namespace CADTable
                                     double lenS = textCell.Length;
                                     // Width factor as in CEGDTable: 0.018 * width - 0.0285 *
                                     // length + 0.626, then scaled by 0.8.
-                                    double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                    cellH *= 0.8;
+                                    double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                    widthFactor *= 0.8;
 
-                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                 }
                                 if (k < 16)
                                 {
@@ -270,10 +270,10 @@ namespace CADTable
                                         double widthCell = gds[i].btDown.Columns[k + 1].Width;
                                         string textCell = table.Rows[j + i * 15][k + 20].ToString();
                                         double lenS = textCell.Length;
-                                        double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                        cellH *= 0.8;
+                                        double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                        widthFactor *= 0.8;
 
-                                        gds[i].btDown.Cells[j + 2, k + 1].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                        gds[i].btDown.Cells[j + 2, k + 1].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                     }
                                 }
 
@@ -282,9 +282,9 @@ namespace CADTable
                             double widthC = gds[i].btUp.Columns[0].Width;
                             string textC = table.Rows[j + i * 15][0].ToString();
                             double len = textC.Length;
-                            double cellHeight = 0.018 * widthC - 0.0285 * len + 0.626;
-                            cellHeight *= 0.8;
-                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + cellHeight.ToString() + ";" + textC + "}";
+                            double widthFactorC = 0.018 * widthC - 0.0285 * len + 0.626;
+                            widthFactorC *= 0.8;
+                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + widthFactorC.ToString() + ";" + textC + "}";
                         }
 
                     }
@@ -302,10 +302,10 @@ namespace CADTable
                                     double widthCell = gds[i].btUp.Columns[k].Width;
                                     string textCell = table.Rows[j + i * 15][k].ToString();
                                     double lenS = textCell.Length;
-                                    double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                    cellH *= 0.8;
+                                    double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                    widthFactor *= 0.8;
 
-                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                    gds[i].btUp.Cells[j + 2, k].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                 }
                                 if (k < 16)
                                 {
@@ -315,10 +315,10 @@ namespace CADTable
                                         double widthCell = gds[i].btDown.Columns[k + 1].Width;
                                         string textCell = table.Rows[j + i * 15][k + 20].ToString();
                                         double lenS = textCell.Length;
-                                        double cellH = 0.018 * widthCell - 0.0285 * lenS + 0.626;
-                                        cellH *= 0.8;
+                                        double widthFactor = 0.018 * widthCell - 0.0285 * lenS + 0.626;
+                                        widthFactor *= 0.8;
 
-                                        gds[i].btDown.Cells[j + 2, k + 1].TextString = "{\\W" + cellH.ToString() + ";" + textCell + "}";
+                                        gds[i].btDown.Cells[j + 2, k + 1].TextString = "{\\W" + widthFactor.ToString() + ";" + textCell + "}";
                                     }
                                 }
 
@@ -328,9 +328,9 @@ namespace CADTable
                             double widthC = gds[i].btUp.Columns[0].Width;
                             string textC = table.Rows[j + i * 15][0].ToString();
                             double len = textC.Length;
-                            double cellHeight = 0.018 * widthC - 0.0285 * len + 0.626;
-                            cellHeight *= 0.8;
-                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + cellHeight.ToString() + ";" + textC + "}";
+                            double widthFactorC = 0.018 * widthC - 0.0285 * len + 0.626;
+                            widthFactorC *= 0.8;
+                            gds[i].btDown.Cells[j + 2, 0].TextString = "{\\W" + widthFactorC.ToString() + ";" + textC + "}";
                         }
 
                     }
